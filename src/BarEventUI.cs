@@ -100,7 +100,7 @@ public class BarEventUI : MonoBehaviour
 
         // Approximately avoids listing a money line for a float effect that is zero but not
         // exactly 0f.
-        if (!Mathf.Approximately(result.moneyEffect, 0f))
+        if (!Mathf.Approximately((float)result.moneyEffect, 0f))
             sb.AppendLine("Money: " + result.moneyEffect.ToString("C2", UIManager.CurrencyFormat));
         if (result.custEffect != 0)
             sb.AppendLine("Customers: " + result.custEffect);

@@ -33,6 +33,11 @@ public class MajorBarEventResult
     public string[] minorEvents = new string[0];
 }
 
+public enum BarEventSource
+{
+    Customer
+}
+
 [System.Serializable]
 public class MinorBarEvent
 {
@@ -79,7 +84,7 @@ public class EventManager : MonoBehaviour
 
     public void Awake()
     {
-        BarEventListJSONObject eventList = JsonMapper.ToObject<BarEventListJSONObject>(eventDataFile.text);
+        BarEventList eventList = JsonMapper.ToObject<BarEventList>(eventDataFile.text);
         
         majorEventList = new List<MajorBarEvent>(eventList.majorBarEvents);
         minorEventList = new List<MinorBarEvent>(eventList.minorBarEvents);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MonsterLove.StateMachine;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 
 /// <summary>
