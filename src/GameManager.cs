@@ -119,19 +119,19 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Quarter 0 is the phone-call quarter at the start of each year; other quarters reset the
-	/// event customer delta and go straight to upkeep.
+	/// Every quarter start resets the event customer delta. Quarter 0 is the phone-call quarter at
+	/// the start of each year; other quarters go straight to upkeep.
 	/// </summary>
 	void QuarterStart_Update()
 	{
+		eventCustomersDelta = 0;
+
 		if (SaveGame.Quarter == 0)
 		{
 			fsm.ChangeState(States.MajorEvent);
 		}
 		else
 		{
-			eventCustomersDelta = 0;
-			
 			fsm.ChangeState(States.Upkeep);
 		}
 	}

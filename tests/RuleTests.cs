@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -63,5 +64,21 @@ public class RuleTests : GameTest
         Run("click ResumeButton", "wait 3");
         Assert.True(Shown("BarNamePanel"));
         Assert.Equal((1920, 0), (Save.Year, Save.Quarter));
+    }
+
+    [Fact]
+    public void NextYearsFirstSummaryCountsNoCustomersFromLastYearsEvents()
+    {
+        Resume(s =>
+        {
+            s.Quarter = 4;
+            s.MinorEventPool = new List<string> { "MI.Brawl" };
+        });
+        Run("click Close", "click Door", "click BarCustomer", "click Choice", "click Continue", "click Door");
+        Assert.NotEqual(0, GameManager.I.eventCustomersDelta);
+        Run("click Continue", "click Phone", "click Choice", "click Continue", "click Close", "click Door", "click Door");
+        int sold = int.Parse(Row("Liquor Sold").Split('|')[0]) + int.Parse(Row("Beer Sold").Split('|')[0]);
+        int newCustomers = Mathf.CeilToInt(.2f * sold);
+        Assert.Equal((newCustomers > 0 ? "+" : "") + newCustomers + "|", Row("Customers"));
     }
 }
