@@ -196,10 +196,10 @@ public class JobTests : GameTest
     }
 
     [Theory]
-    [InlineData(1929, -50f, 30, "WinPanel", "LosePanel")]
-    [InlineData(1925, -50f, 30, "LoseMoney", "LosePolice")]
-    [InlineData(1925, 50f, 30, "LosePolice", "LoseMoney")]
-    public void WinningComesFirstThenRunningOutOfMoneyThenThePolice(int year, float money, int politics, string shown, string hidden)
+    [InlineData(1929, -50f, 30, "WinPanel", "LosePanel", "Quit")]
+    [InlineData(1925, -50f, 30, "LoseMoney", "LosePolice", "Restart")]
+    [InlineData(1925, 50f, 30, "LosePolice", "LoseMoney", "Restart")]
+    public void WinningComesFirstThenRunningOutOfMoneyThenThePolice(int year, float money, int politics, string shown, string hidden, string button)
     {
         Resume(s =>
         {
@@ -212,8 +212,8 @@ public class JobTests : GameTest
         Assert.True(Shown(shown));
         Assert.False(Shown(hidden));
         Assert.Equal("", SaveData);
-        Run("click Restart");
-        Assert.True(Shown("BarNamePanel"));
+        Run("click " + button);
+        Assert.True(button == "Quit" ? Engine.HasQuit : Shown("BarNamePanel"));
     }
 
     [Fact]

@@ -225,7 +225,7 @@ namespace UnityEngine
                 awoken = true;
                 Send("Awake");
             }
-            bool live = gameObject.activeInHierarchy && isEnabled && !destroyed;
+            bool live = gameObject.activeInHierarchy && isEnabled;
             if (live != isLive)
             {
                 isLive = live;
