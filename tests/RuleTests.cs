@@ -21,8 +21,8 @@ public class RuleTests : GameTest
         });
         var money = Save.Money;
         Run("click Close", "click Door", "click Door");
-        int liquor = int.Parse(Row("Liquor Sold").Split('|')[0]);
-        int beer = int.Parse(Row("Beer Sold").Split('|')[0]);
+        int liquor = Amount("Liquor Sold");
+        int beer = Amount("Beer Sold");
         var cost = 10f / 11 + 6f;
         Assert.Equal(drinks, liquor + beer);
         Assert.Equal((4 - liquor, 50 - beer, glasses - broken, 30 + newCustomers),
@@ -77,8 +77,10 @@ public class RuleTests : GameTest
         Run("click Close", "click Door", "click BarCustomer", "click Choice", "click Continue", "click Door");
         Assert.NotEqual(0, GameManager.I.eventCustomersDelta);
         Run("click Continue", "click Phone", "click Choice", "click Continue", "click Close", "click Door", "click Door");
-        int sold = int.Parse(Row("Liquor Sold").Split('|')[0]) + int.Parse(Row("Beer Sold").Split('|')[0]);
+        int sold = Amount("Liquor Sold") + Amount("Beer Sold");
         int newCustomers = Mathf.CeilToInt(.2f * sold);
         Assert.Equal((newCustomers > 0 ? "+" : "") + newCustomers + "|", Row("Customers"));
     }
+
+    static int Amount(string item) => int.Parse(Row(item).Split('|')[0]);
 }
