@@ -400,8 +400,8 @@ public class GameManager : MonoBehaviour
 
 		// Expenses grow each year; in 1920 cost is 10/12+6 ≈ 6.83, in 1929 it is 10/3+6 ≈ 9.33.
 		// Year 1932 would divide by zero, but play ends at 1930.
-		var yearsLeft = SaveGame.Year - 1920;
-		var cost = (10f / (12 - yearsLeft)) + 6f;
+		var yearsPassed = SaveGame.Year - 1920;
+		var cost = (10f / (12 - yearsPassed)) + 6f;
 
 		int customers = SaveGame.Customers;
 
@@ -414,14 +414,14 @@ public class GameManager : MonoBehaviour
 
 		float waste = UnityEngine.Random.Range(glasses.WasteMin, glasses.WasteMax);
 		// Broken glasses round up here, e.g. 10 drinks at 0.15 waste break 2.
-		int outGlasses = Mathf.CeilToInt((happyOrdered + unhappyOrdered) * waste);
+		int brokenGlasses = Mathf.CeilToInt((happyOrdered + unhappyOrdered) * waste);
 
 		// recalculate happy and unhappy ordered to account for lack of glasses
-		int glassesOut = happyOrdered + unhappyOrdered + outGlasses;
+		int glassesUsed = happyOrdered + unhappyOrdered + brokenGlasses;
 		// Drops one drink at a time until drinks plus breakage fit the glasses owned; about two
-		// thirds of drops hit liquor. Once both counts reach zero, glassesOut is zero and the loop
+		// thirds of drops hit liquor. Once both counts reach zero, glassesUsed is zero and the loop
 		// ends.
-		while (glassesOut > glasses.Owned)
+		while (glassesUsed > glasses.Owned)
 		{
 			if (UnityEngine.Random.Range(0, 100) > 33)
 			{
@@ -434,14 +434,14 @@ public class GameManager : MonoBehaviour
 			
 			// Floor rather than ceiling inside the loop, so breakage can be lower than the first
 			// estimate.
-			outGlasses = Mathf.FloorToInt((happyOrdered + unhappyOrdered) * waste);
+			brokenGlasses = Mathf.FloorToInt((happyOrdered + unhappyOrdered) * waste);
 			
-			glassesOut = happyOrdered + unhappyOrdered + outGlasses;
+			glassesUsed = happyOrdered + unhappyOrdered + brokenGlasses;
 		}
 
 		liquor.Owned -= happyOrdered;
 		beer.Owned -= unhappyOrdered;
-		glasses.Owned -= outGlasses;
+		glasses.Owned -= brokenGlasses;
 		
 		var ordered = happyOrdered + unhappyOrdered;
 		// One in five drinks served brings a new customer, rounded up: 11 drinks gives 3.
@@ -467,7 +467,7 @@ public class GameManager : MonoBehaviour
 				new SummaryUI.SummaryLineItem("", "", ""),
 				new SummaryUI.SummaryLineItem("Expenses", "", -cost),
 				new SummaryUI.SummaryLineItem("", "", ""),
-				new SummaryUI.SummaryLineItem("Glasses", (-outGlasses).ToString(), ""),
+				new SummaryUI.SummaryLineItem("Glasses", (-brokenGlasses).ToString(), ""),
 				new SummaryUI.SummaryLineItem("Customers", ((newCustomers > 0) ? "+": string.Empty) + newCustomers, ""),
 			};
 
