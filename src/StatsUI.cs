@@ -29,7 +29,7 @@ public class StatsUI : MonoBehaviour
 
     private void UpdatePolitics()
     {
-        politicsFill.fillAmount = Mathf.Clamp01((float) GameManager.I.SaveGame.Politics / (float) GameManager.MAX_POLITICS);
+        politicsFill.fillAmount = Mathf.Clamp01((float) GameManager.I.SaveGame.Politics / GameManager.MAX_POLITICS);
     }
 
     private void UpdateUpkeep()
@@ -38,18 +38,18 @@ public class StatsUI : MonoBehaviour
         foreach (GameData.Upkeep upkeep in GameManager.I.SaveGame.Upkeeps)
         {
             // OwnedMax of zero gives an infinite or NaN fill.
-            float fill = (float) upkeep.Owned/(float) upkeep.OwnedMax;
+            float fill = (float) upkeep.Owned/upkeep.OwnedMax;
             switch (upkeep.Name)
             {
-                case "Liquor":
+                case GameManager.UPKEEP_LIQUOR:
                     liquorFill.fillAmount = fill;
                     liquorText.text = upkeep.Owned.ToString();
                     break;
-                case "Beer":
+                case GameManager.UPKEEP_BEER:
                     beerFill.fillAmount = fill;
                     beerText.text = upkeep.Owned.ToString();
                     break;
-                case "Glasses":
+                case GameManager.UPKEEP_GLASSES:
                     for (var i = 0; i < glasses.Length; i++)
                     {
                         // Glass i shows once Owned exceeds i times OwnedMax, e.g. OwnedMax 10 and
