@@ -54,9 +54,8 @@ public class BarEventUI : MonoBehaviour
         {
             if (i < choices.Length)
             {
-                string choiceText = choices[i];
                 eventChoiceUIs[i].gameObject.SetActive(true);
-                eventChoiceUIs[i].choiceText.text = LM._(choiceText);
+                eventChoiceUIs[i].choiceText.text = LM._(choices[i]);
 
                 // Listeners are only rebound when someone is subscribed, so subscribe to
                 // OnChoiceSelected before calling ShowEvent or the buttons keep their old

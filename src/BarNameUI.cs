@@ -23,9 +23,7 @@ public class BarNameUI : MonoBehaviour
 
 	void RandomName()
 	{
-		var randomName = barNames.PickRandom();
-		
-		barNameInput.text = randomName;
+		barNameInput.text = barNames.PickRandom();
 	}
 
 	void SetBarName()

@@ -21,7 +21,7 @@ public class CustomerUI : MonoBehaviour
 		foreach (Image img in tableCustomers)
 		{
 			// About 70% of table seats get a customer each time.
-			img.gameObject.SetActive((Random.value > .3f));
+			img.gameObject.SetActive(Random.value > .3f);
 		}
 	}
 

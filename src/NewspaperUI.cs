@@ -27,12 +27,12 @@ public class NewspaperUI : MonoBehaviour
             dateText.text = QUARTER_MONTH_LOOKUP[GameManager.I.SaveGame.Quarter] + " " + GameManager.I.SaveGame.Year;
             // Headline key is built from the year, e.g. year 1925 looks up "N.1925".
             headlineText.text = LM._("N." + GameManager.I.SaveGame.Year);
-            newsPanel.gameObject.SetActive(true);
+            newsPanel.SetActive(true);
         }
     }
 
     void Close()
     {
-        newsPanel.gameObject.SetActive(false);
+        newsPanel.SetActive(false);
     }
 }

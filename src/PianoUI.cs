@@ -19,7 +19,7 @@ public class PianoUI : MonoBehaviour {
         pianoButton.onClick.AddListener(PianoClick);
 
         // Hide our lyrics panel
-        pianoLyricsPanel.gameObject.SetActive(false);
+        pianoLyricsPanel.SetActive(false);
 	}
 
     void PianoClick()
@@ -30,7 +30,7 @@ public class PianoUI : MonoBehaviour {
             // the text becomes a line break.
             pianoText.text = LM._("SL." + UnityEngine.Random.Range(1, 18)).Replace(" / ", "\n");
             showTimer = lyricsShowTime;
-            pianoLyricsPanel.gameObject.SetActive(true);
+            pianoLyricsPanel.SetActive(true);
         }
     }
 	
@@ -44,7 +44,7 @@ public class PianoUI : MonoBehaviour {
 
             if(showTimer <= 0)
             {
-                pianoLyricsPanel.gameObject.SetActive(false);
+                pianoLyricsPanel.SetActive(false);
             }
         }
 	}
@@ -55,7 +55,7 @@ public class PianoUI : MonoBehaviour {
     /// </summary>
     void OnDisable()
     {
-        pianoLyricsPanel.gameObject.SetActive(false);
+        pianoLyricsPanel.SetActive(false);
         showTimer = 0f;
     }
 }

@@ -46,8 +46,7 @@ public class UpgradeStatsUI : MonoBehaviour
                 GameManager.I.SaveGame.Customers += data.ExtraCustomers;
 
                 // First throws if no upgrade object has a name equal to the upgrade's Name.
-                var upgradeUI = GameManager.I.ui.barUI.upgradeObjects.First(o => o.name == data.Name);
-                upgradeUI.SetActive(data.Unlocked);
+                GameManager.I.ui.barUI.upgradeObjects.First(o => o.name == data.Name).SetActive(data.Unlocked);
             }
         }
     }
